@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class BugSprite : MonoBehaviour
+{
+	public UISprite sprite;
+
+	private float second;
+
+	private int number;
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+		// Counts Update calls rather than time, so the swap rate follows frame rate.
+		this.second += 1f;
+		if (this.second >= 10f)
+		{
+			this.sprite.spriteName = "bug" + this.number;
+			// Alternates between 0 and 1, so the sprite flips between "bug0" and "bug1" every 10
+			// frames.
+			this.number = 1 - this.number;
+			this.second = 0f;
+		}
+	}
+}

@@ -1,0 +1,27 @@
+namespace IapExtension
+{
+	/// <summary>
+	/// Resource paths all embed SP_NAME; changing one without the others splits the lookup folders.
+	/// </summary>
+	public static class Constants
+	{
+		public const string SP_NAME = "CMGC";
+
+		public static readonly string PATH_IAPDATA = string.Format("IapExtensionPlatformRes/{0}/IapData", "CMGC");
+
+		public static readonly string PATH_GAMECONFIG = string.Format("IapExtensionPlatformRes/{0}/GameConfig", "CMGC");
+
+		public static readonly string PATH_PRODUCT_ICON = string.Format("IapExtensionPlatformRes/{0}/ProductIcons/", "CMGC");
+
+		public static readonly string PATH_THEMES = string.Format("IapExtensionPlatformRes/{0}/Themes/", "CMGC");
+
+		public const string PATH_POPUPS = "IapExtension/Prefabs/Popups/";
+
+		/// <summary>
+		/// Format strings; callers must supply the {0} argument through string.Format.
+		/// </summary>
+		public const string STRING_TIME_LEFT = "剩余{0}天";
+
+		public const string STRING_BUY_RECHARGE = "宝石不足请充值\n\n每小时还有宝石奖励哦!\n\n距离下次奖励还有:\n\n{0}";
+	}
+}
