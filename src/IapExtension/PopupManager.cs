@@ -59,6 +59,7 @@ namespace IapExtension
                             Debug.LogWarning("The popup component is missing core component. PrefabPath = " + prefabPath);
                             return null;
                         }
+                        _popupDict[popupTypeName] = popup;
                     }
 
                     // Be sure to parent the popup to be a child of UIRoot anchor, or else the popup be
