@@ -279,6 +279,10 @@ namespace UnityEngine
             }
         }
 
+        public int childCount => children.Count;
+
+        public Transform GetChild(int index) => children[index];
+
         public Vector3 lossyScale => _parent is null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 
         internal void SetParentRaw(Transform value)
