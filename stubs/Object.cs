@@ -95,8 +95,6 @@ namespace UnityEngine
 
         public Transform transform { get; }
 
-        public GameObject gameObject => this;
-
         public bool activeSelf => _active;
 
         public bool activeInHierarchy => !asset && !destroyed && _active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
