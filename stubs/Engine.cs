@@ -53,18 +53,21 @@ namespace UnityEngine
                 behaviour.started = true;
                 Call(behaviour, "Start");
             }
-            foreach (Behaviour behaviour in Live().Where(b => b.started).ToList())
-            {
-                if (behaviour.enabled && behaviour.gameObject.activeInHierarchy) Call(behaviour, "Update");
-            }
+            CallStarted("Update");
             foreach (var due in _invokes.Where(i => i.due <= Time + 1e-6).ToList())
             {
                 _invokes.Remove(due);
                 if (!due.target.destroyed) Call(due.target, due.method);
             }
+            CallStarted("LateUpdate");
+        }
+
+        /// <summary>Calls the method on each started script that is still live when its turn comes.</summary>
+        private static void CallStarted(string method)
+        {
             foreach (Behaviour behaviour in Live().Where(b => b.started).ToList())
             {
-                if (behaviour.enabled && behaviour.gameObject.activeInHierarchy) Call(behaviour, "LateUpdate");
+                if (behaviour.enabled && behaviour.gameObject.activeInHierarchy) Call(behaviour, method);
             }
         }
 

@@ -56,19 +56,13 @@ namespace UnityEngine
             return original is GameObject ? copy : map[original];
         }
 
+        /// <summary>Destroys a GameObject with its children, at once.</summary>
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject gameObject)
-            {
-                gameObject.transform.parent?.children.Remove(gameObject.transform);
-                gameObject.DestroyTree();
-            }
-            else if (obj is Component component && !component.destroyed)
-            {
-                if (component is Behaviour behaviour && component.gameObject.activeInHierarchy) behaviour.SetLive(false);
-                component.gameObject.components.Remove(component);
-                component.Kill();
-            }
+            var gameObject = (GameObject)obj;
+            if (gameObject.activeInHierarchy) gameObject.SetLive(false);
+            gameObject.transform.parent?.children.Remove(gameObject.transform);
+            gameObject.DestroyTree();
         }
 
         public static Object FindObjectOfType(Type type)
@@ -180,7 +174,6 @@ namespace UnityEngine
         internal void DestroyTree()
         {
             if (destroyed) return;
-            if (activeInHierarchy) SetLive(false);
             foreach (Component component in components) component.Kill();
             foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyTree();
             destroyed = true;
