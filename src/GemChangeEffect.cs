@@ -12,7 +12,7 @@ public class GemChangeEffect : MonoBehaviour
 
 	public void PlayInsufficientGemEffect()
 	{
-		this.gemLabel.text = "余额不足";
+		this.gemLabel.text = STRING_INSUFFICIENT_GEM;
 		this.InternalPlayEffect();
 	}
 

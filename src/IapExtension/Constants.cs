@@ -1,19 +1,19 @@
 namespace IapExtension
 {
 	/// <summary>
-	/// Resource paths all embed SP_NAME; changing one without the others splits the lookup folders.
+	/// Resource paths all embed SP_NAME.
 	/// </summary>
 	public static class Constants
 	{
 		public const string SP_NAME = "CMGC";
 
-		public static readonly string PATH_IAPDATA = string.Format("IapExtensionPlatformRes/{0}/IapData", "CMGC");
+		public static readonly string PATH_IAPDATA = string.Format("IapExtensionPlatformRes/{0}/IapData", SP_NAME);
 
-		public static readonly string PATH_GAMECONFIG = string.Format("IapExtensionPlatformRes/{0}/GameConfig", "CMGC");
+		public static readonly string PATH_GAMECONFIG = string.Format("IapExtensionPlatformRes/{0}/GameConfig", SP_NAME);
 
-		public static readonly string PATH_PRODUCT_ICON = string.Format("IapExtensionPlatformRes/{0}/ProductIcons/", "CMGC");
+		public static readonly string PATH_PRODUCT_ICON = string.Format("IapExtensionPlatformRes/{0}/ProductIcons/", SP_NAME);
 
-		public static readonly string PATH_THEMES = string.Format("IapExtensionPlatformRes/{0}/Themes/", "CMGC");
+		public static readonly string PATH_THEMES = string.Format("IapExtensionPlatformRes/{0}/Themes/", SP_NAME);
 
 		public const string PATH_POPUPS = "IapExtension/Prefabs/Popups/";
 

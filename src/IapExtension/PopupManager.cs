@@ -13,7 +13,7 @@ namespace IapExtension
         public T GetPopup<T>(bool useExisting) where T : PopupBase
         {
             string popupTypeName = "IAP-" + typeof(T).Name;
-            string prefabPath = "IapExtension/Prefabs/Popups/" + popupTypeName;
+            string prefabPath = Constants.PATH_POPUPS + popupTypeName;
 
             // No singleton required; new object never goes in the dictionary.
             if (!useExisting)

@@ -255,7 +255,7 @@ namespace IapExtension
 
             TimeSpan remain = GetRewardRemainingTime();
             string timeRemainStr;
-            if (remain.TotalSeconds > 10)
+            if (remain.TotalSeconds > REWARD_UPDATE_INTERVAL)
             {
                 timeRemainStr = GetTimeSpanString(remain);
             }
@@ -264,7 +264,7 @@ namespace IapExtension
                 timeRemainStr = string.Format("不到{0}秒", REWARD_UPDATE_INTERVAL);
             }
 
-            string message = string.Format("宝石不足请充值\n\n每小时还有宝石奖励哦!\n\n距离下次奖励还有:\n\n{0}", timeRemainStr);
+            string message = string.Format(Constants.STRING_BUY_RECHARGE, timeRemainStr);
             popup.Configure(message);
 
             if (!NGUITools.GetActive(popup.gameObject))

@@ -59,7 +59,7 @@ namespace IapExtension
                     if (day > 0)
                     {
                         NGUITools.SetActive(timeLeftLabel.gameObject, true);
-                        timeLeftLabel.text = string.Format("剩余{0}天", day);
+                        timeLeftLabel.text = string.Format(Constants.STRING_TIME_LEFT, day);
                     }
                     else
                     {
