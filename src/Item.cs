@@ -24,9 +24,9 @@ public class Item : MonoBehaviour
 		this.rowIndex = rowIndex;
 		this.columnIndex = columnIndex;
 		Vector3 position = new Vector3();
-		position.x = this.xOff + 0.6f * (float)columnIndex;
+		position.x = this.xOff + 0.6f * columnIndex;
 		position.x += ((rowIndex % 2 != 0) ? 0.25f : 0f);
-		position.y = this.yOff + 0.6f * (float)rowIndex;
+		position.y = this.yOff + 0.6f * rowIndex;
 		position.z = 0f;
 		// Sets the world position, not the local one, regardless of the parent.
 		base.transform.position = position;
@@ -38,8 +38,7 @@ public class Item : MonoBehaviour
 		gameObject.transform.parent = parent.transform;
 		gameObject.transform.localScale = Vector3.one;
 		// Null if the prefab has no Item component.
-		Item result = gameObject.GetComponent<Item>();
-		return result;
+		return gameObject.GetComponent<Item>();
 	}
 
 	public void SetPointType(int type)

@@ -8,10 +8,6 @@ public class StringRes
 {
 	private static Dictionary<string, string> textString;
 
-	public StringRes()
-	{
-	}
-
 	public static void Init()
 	{
 		// Replaces any earlier table; Add throws if a key is listed twice.

@@ -5,10 +5,6 @@ namespace IapExtension
 	[RequireComponent(typeof(UIWidget))]
 	public class AutoHideButton : MonoBehaviour
 	{
-		public AutoHideButton()
-		{
-		}
-
 		private void Awake()
 		{
 		}

@@ -7,10 +7,6 @@ namespace IapExtension
 	/// </summary>
 	public sealed class GameConfig
 	{
-		public GameConfig()
-		{
-		}
-
 		public int StartingGem { get; set; }
 
 		public int GemsPerRound { get; set; }

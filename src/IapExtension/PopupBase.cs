@@ -5,10 +5,6 @@ namespace IapExtension
 {
 	public abstract class PopupBase : MonoBehaviour
 	{
-		protected PopupBase()
-		{
-		}
-
 		public event PopupBase.OnPopupFinishedShowingCallback OnPopupFinishedShowingEvent;
 
 		public event PopupBase.OnPopupFinishedHidingCallback OnPopupFinishedHidingEvent;

@@ -69,8 +69,8 @@ namespace IapExtension
         private void Awake()
         {
             bool isMusicEnabled = CMGCAndroid.Instance.IsMusicEnabled();
-            global::Singleton<AudioManager>.Instance.MuteMusic = !isMusicEnabled;
-            global::Singleton<AudioManager>.Instance.MuteSound = !isMusicEnabled;
+            Singleton<AudioManager>.Instance.MuteMusic = !isMusicEnabled;
+            Singleton<AudioManager>.Instance.MuteSound = !isMusicEnabled;
 
             CMGCAndroid.Instance.OnBillingResultEvent += HandleOnBillingFinishEvent;
 
