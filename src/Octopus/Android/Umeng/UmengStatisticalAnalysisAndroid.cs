@@ -10,7 +10,7 @@ namespace Octopus.Android.Umeng
     public class UmengStatisticalAnalysisAndroid : OctopusSingleton<UmengStatisticalAnalysisAndroid>
     {
         /// <summary>
-        ///   Wanted class.
+        ///   AndroidJavaClass instance for the Java class com.octopus.android.umeng.UmengStatisticalAnalysis.
         /// </summary>
         private AndroidJavaClass umengStatisticalAnalysisClass;
         
