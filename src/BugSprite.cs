@@ -4,7 +4,7 @@ public class BugSprite : MonoBehaviour
 {
 	public UISprite sprite;
 
-	private float second;
+	private float frameCount;
 
 	private int number;
 
@@ -15,14 +15,14 @@ public class BugSprite : MonoBehaviour
 	private void Update()
 	{
 		// Counts Update calls rather than time, so the swap rate follows frame rate.
-		this.second += 1f;
-		if (this.second >= 10f)
+		this.frameCount += 1f;
+		if (this.frameCount >= 10f)
 		{
 			this.sprite.spriteName = "bug" + this.number;
 			// Alternates between 0 and 1, so the sprite flips between "bug0" and "bug1" every 10
 			// frames.
 			this.number = 1 - this.number;
-			this.second = 0f;
+			this.frameCount = 0f;
 		}
 	}
 }
